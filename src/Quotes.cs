@@ -285,7 +285,6 @@ namespace PM
             {
                 webstr = "http://www.msn.com/en-us/money/stockdetails/fi-126.1.";
                 String id = dr["symbol"].ToString().ToUpper();
-                id = "MSFT";
                 webstr = webstr + id + ".NAS?symbol=" + id + "=PRFIMQ";
                 WebBrowser browser = new WebBrowser();
                 browser.Navigate(webstr);
