@@ -16,7 +16,8 @@ namespace PM.Tests
         public static readonly string Root = Path.GetFullPath(Path.Combine(Dir, "../../../.."));
         public static readonly string Today = DateTime.Now.ToString("M/d/yyyy");
 
-        private readonly Process process;
+        private readonly string args;
+        private Process process;
         private readonly HashSet<string> answered = new HashSet<string>();
 
         /// <summary>The captions of the dialogs answered, "" for a message box without one.</summary>
@@ -24,10 +25,28 @@ namespace PM.Tests
 
         public PmRun(string args = "")
         {
-            ProcessStartInfo psi = new ProcessStartInfo("mono", "PM.exe " + args) { WorkingDirectory = Dir, UseShellExecute = false };
+            this.args = args;
+            Start();
+        }
+
+        private void Start()
+        {
+            ProcessStartInfo psi = new ProcessStartInfo("mono", "PM.exe " + args) { WorkingDirectory = Dir, UseShellExecute = false, RedirectStandardError = true };
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
             psi.EnvironmentVariables["PATH"] = Path.Combine(Root, "stubs") + ":" + psi.EnvironmentVariables["PATH"];
             process = Process.Start(psi);
+        }
+
+        /// <summary>
+        /// Xvfb here now and then refuses a program that opens the display at the same moment as
+        /// another, xdotool; PM is then started again.
+        /// </summary>
+        private bool StartedAgain()
+        {
+            if (!process.HasExited || !process.StandardError.ReadToEnd().Contains("Could not open display"))
+                return false;
+            Start();
+            return true;
         }
 
         /// <summary>
@@ -93,10 +112,10 @@ namespace PM.Tests
         /// </summary>
         public void Until(Func<bool> done, Action<string> beforeAnswer = null)
         {
-            for (DateTime end = DateTime.Now.AddSeconds(60); !done(); Thread.Sleep(300))
+            for (DateTime end = DateTime.Now.AddSeconds(60); StartedAgain() || !done(); Thread.Sleep(300))
             {
                 if (DateTime.Now > end)
-                    throw new TimeoutException("PM did not finish; dialogs: " + string.Join("|", Dialogs));
+                    throw new TimeoutException("PM did not finish; dialogs: " + string.Join("|", Dialogs) + " exited=" + process.HasExited + " wins=" + Run("sh", "-c \"xdotool search --onlyvisible --name . getwindowname %@\"").Replace("\n", ","));
                 foreach (string ok in Windows("OK"))
                 {
                     if (!answered.Add(ok))
@@ -119,7 +138,7 @@ namespace PM.Tests
 
         public bool HasExited
         {
-            get { return process.HasExited; }
+            get { return !StartedAgain() && process.HasExited; }
         }
 
         public void Dispose()
