@@ -14,7 +14,7 @@ DATA = os.path.join(os.path.dirname(os.path.abspath(__file__)), "quotedata.csv")
 
 def quotes():
     with open(DATA, newline="") as f:
-        return {row["symbol"]: row for row in csv.DictReader(f)}
+        return {row["symbol"]: row for row in csv.DictReader(l for l in f if not l.startswith("#"))}
 
 
 def line(symbol, data, quote='"'):
