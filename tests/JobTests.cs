@@ -84,7 +84,7 @@ namespace PM.Tests
             PmRun.NewDatabases("('IBM', ''), ('XYZ', '')");
             using (PmRun pm = new PmRun())
             {
-                pm.Refresh("Yahoo portfolio", caption => WaitForDownload());
+                pm.Refresh("Yahoo portfolio", WaitForDownload);
                 Assert.Equal(new[] { "" }, pm.Dialogs);
             }
             Assert.Equal("150.25|1.1|\"" + PmRun.Today + "\"", Curval("IBM"));
@@ -161,7 +161,7 @@ namespace PM.Tests
             PmRun.NewDatabases("('IBM', ''), ('MSFT', ''), ('AAPL', '')");
             using (PmRun pm = new PmRun())
             {
-                pm.Refresh("Yahoo portfolio", caption =>
+                pm.Refresh("Yahoo portfolio", () =>
                 {
                     WaitForDownload();
                     File.WriteAllText(Path.Combine(PmRun.Dir, "quotes.csv"), download);

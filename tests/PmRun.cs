@@ -110,27 +110,26 @@ namespace PM.Tests
         /// Answers each new dialog with OK, after the action given for it, until the condition
         /// holds.
         /// </summary>
-        public void Until(Func<bool> done, Action<string> beforeAnswer = null)
+        public void Until(Func<bool> done, Action beforeAnswer = null)
         {
             for (DateTime end = DateTime.Now.AddSeconds(60); StartedAgain() || !done(); Thread.Sleep(300))
             {
                 if (DateTime.Now > end)
-                    throw new TimeoutException("PM did not finish; dialogs: " + string.Join("|", Dialogs) + " exited=" + process.HasExited + " wins=" + Run("sh", "-c \"xdotool search --onlyvisible --name . getwindowname %@\"").Replace("\n", ","));
+                    throw new TimeoutException("PM did not finish; dialogs: " + string.Join("|", Dialogs));
                 foreach (string ok in Windows("OK"))
                 {
                     if (!answered.Add(ok))
                         continue;
-                    string caption = Windows("Application Error").Length > 0 ? "Application Error" : "";
-                    Dialogs.Add(caption);
+                    Dialogs.Add(Shows("Application Error") ? "Application Error" : "");
                     if (beforeAnswer != null)
-                        beforeAnswer(caption);
+                        beforeAnswer();
                     Run("xdotool", "mousemove --window " + ok + " 5 5 click 1");
                 }
             }
         }
 
         /// <summary>Clicks the button, and answers dialogs until the refresh is logged.</summary>
-        public void Refresh(string button, Action<string> beforeAnswer = null)
+        public void Refresh(string button, Action beforeAnswer = null)
         {
             Click(button);
             Until(() => Logged("trans.log") || Logged("error.log"), beforeAnswer);
