@@ -251,15 +251,18 @@ namespace PM
                     Console.WriteLine(ex.Message + "id =" + quote);
                     MessageBox.Show(ex.Message + "id =" + quote);
                 }
-                conn.Close();
             } 
+            reader.Close();
+            response.Close();
+            conn.Close();
+            hconn.Close();
            
         }
         public void GetQuotesMSN(string connString)
         {
             WebRequest request;
             WebResponse response;
-            StreamReader reader;
+            TextReader reader;
             Quotes q_int = new Quotes();
             OleDbConnection conn = new OleDbConnection(connString);
             conn.Open();
@@ -279,7 +282,7 @@ namespace PM
 
             // http://www.msn.com/en-us/money/stockdetails/fi-126.1.mdlz.nas?symbol=MDLZ=PRFIMQ
             string webstr = "http://www.msn.com/en-us/money/stockdetails/fi-126.1.";
-
+            String pages = "";
 
             foreach (DataRow dr in dt.Rows)
             {
@@ -290,14 +293,19 @@ namespace PM
                 browser.Navigate(webstr);
                 String state = browser.ReadyState.ToString();
                 HtmlElementCollection elc = null;
+                browser.Dispose();
+
+                request = WebRequest.Create(webstr);
+                response = request.GetResponse();
+
+                reader = new StreamReader(response.GetResponseStream());
+                pages = pages + reader.ReadToEnd();
+                response.Close();
             }
 
-            request = WebRequest.Create(webstr);
-            response = request.GetResponse();
-
-            reader = new StreamReader(response.GetResponseStream());
-            // From here on, the parsing matches GetQuotes line for line, including the column
-            // indexes.
+            // The pages of all the rows are read as one. From here on, the parsing matches
+            // GetQuotes line for line, including the column indexes.
+            reader = new StringReader(pages);
             if (dt.Rows.Count > 0)
             {
                 //loop through
@@ -366,8 +374,9 @@ namespace PM
                     Console.WriteLine(ex.Message + "id =" + quote);
                     MessageBox.Show(ex.Message + "id =" + quote);
                 }
-                conn.Close();
             }
+            conn.Close();
+            hconn.Close();
 
         }
         /// <summary>
@@ -378,7 +387,7 @@ namespace PM
         {
             WebRequest request;
             WebResponse response;
-            StreamReader reader;
+            StreamReader reader = null;
             Quotes q_int = new Quotes();
 
             // curval is read and updated through ADODataAccess, while history still goes through
@@ -482,10 +491,6 @@ namespace PM
                         }
 
                     }
-                    // The reader and the data-access connection are closed only when the loop
-                    // finishes without an exception.
-                    reader.Close();
-                    adoDAC.QUATEVOCloseConn();
                     // Fewer than 5 lines is taken as a sign that the download was not the
                     // signed-in portfolio.
                     if (tlinesread < 5)
@@ -499,8 +504,19 @@ namespace PM
                     Console.WriteLine(ex.Message + "id =" + quote);
                     MessageBox.Show(ex.Message + "id =" + quote);
                 }
+                finally
+                {
+                    // The reader and the data-access connection are closed whether or not the
+                    // loop finishes, once the file has been opened.
+                    if (reader != null)
+                    {
+                        reader.Close();
+                        adoDAC.QUATEVOCloseConn();
+                    }
+                }
                 
             }
+            hconn.Close();
 
         }
 

@@ -65,17 +65,16 @@ namespace PM.Tests
         }
 
         [Fact]
-        public void MSN_refresh_reads_the_page_of_the_portfolio_symbol()
+        public void MSN_refresh_reads_the_page_of_each_portfolio_symbol()
         {
-            // The page read is the last portfolio row's.
             PmRun.NewDatabases("('MSFT', ''), ('IBM', '')");
             using (PmRun pm = new PmRun())
             {
                 pm.Refresh("MSN quotes");
             }
-            Assert.Equal("||", Curval("MSFT"));
+            Assert.Equal("47.81|-0.41|", Curval("MSFT"));
             Assert.Equal("150.25|1.1|", Curval("IBM"));
-            Assert.Equal(Today("IBM"), History());
+            Assert.Equal(Today("IBM;MSFT"), History());
         }
 
         [Fact]
