@@ -11,7 +11,7 @@ namespace PM
         private string connString;
 
         /// <summary>
-        /// The connection that NKSOPenConn opens and QUATEVOCloseConn closes.
+        /// The connection that OpenConn opens and CloseConn closes.
         /// </summary>
         private OleDbConnection conn;
 
@@ -52,7 +52,7 @@ namespace PM
         /// <summary>
         /// Opens the connection that ExecuteNonQueryNC runs on.
         /// </summary>
-        public void NKSOPenConn()
+        public void OpenConn()
         {
             conn = new OleDbConnection(connString);
             conn.Open();
@@ -77,9 +77,9 @@ namespace PM
         }
 
         /// <summary>
-        /// Closes the connection that NKSOPenConn opened.
+        /// Closes the connection that OpenConn opened.
         /// </summary>
-        public void QUATEVOCloseConn()
+        public void CloseConn()
         {
             conn.Close();
         }

@@ -441,7 +441,7 @@ namespace PM
                     // If the download has not finished, opening the file throws and the catch
                     // below shows the message.
                     reader = new StreamReader(localfilename);
-                    adoDAC.NKSOPenConn(); 
+                    adoDAC.OpenConn(); 
                     while ((str = reader.ReadLine()) != null)
                     {
                         Console.WriteLine(str);
@@ -511,7 +511,7 @@ namespace PM
                     if (reader != null)
                     {
                         reader.Close();
-                        adoDAC.QUATEVOCloseConn();
+                        adoDAC.CloseConn();
                     }
                 }
                 
