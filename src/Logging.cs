@@ -79,10 +79,8 @@ namespace PM
             
             // The path is used exactly as given, and the text is written unchanged with no
             // timestamp.
-            string logDir = logFileName;
-            string errorMessage = errMsg;
-            StreamWriter sw = File.AppendText(logDir);
-            sw.WriteLine(errorMessage);
+            StreamWriter sw = File.AppendText(logFileName);
+            sw.WriteLine(errMsg);
             sw.Close();
         }
         /// <summary>

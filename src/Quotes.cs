@@ -29,7 +29,6 @@ namespace PM
             WebRequest request;
             WebResponse response;
             StreamReader reader;
-            Quotes q_int = new Quotes();
             OleDbConnection conn = new OleDbConnection(connString);
             conn.Open();
             // The history database path is fixed to the startup folder and does not come from
@@ -167,7 +166,6 @@ namespace PM
                     // "M/d/yyyy", "4, 00pm", +1.10.
                     char[] chartoks = { ' ', ',', ':', '\t' };
 
-                    int linesread = 0;
                     bool delfirst = true;
                     while ((str = reader.ReadLine()) != null)
                     {
@@ -177,7 +175,6 @@ namespace PM
                        // that folder does not exist.
                        string logdir = Application.StartupPath + "\\Quotes\\quotes" + System.DateTime.Now.ToString("MMddyy") + ".csv";
                         Logging.Log2File(str, logdir);
-                        linesread++;
                         String[] strarr = str.Split(chartoks);
                         quote = strarr[0];
 
@@ -263,7 +260,6 @@ namespace PM
             WebRequest request;
             WebResponse response;
             TextReader reader;
-            Quotes q_int = new Quotes();
             OleDbConnection conn = new OleDbConnection(connString);
             conn.Open();
             string hconnstr = "Provider=Microsoft.Jet.OLEDB.4.0 ;" +
@@ -291,8 +287,6 @@ namespace PM
                 webstr = webstr + id + ".NAS?symbol=" + id + "=PRFIMQ";
                 WebBrowser browser = new WebBrowser();
                 browser.Navigate(webstr);
-                String state = browser.ReadyState.ToString();
-                HtmlElementCollection elc = null;
                 browser.Dispose();
 
                 request = WebRequest.Create(webstr);
@@ -316,14 +310,12 @@ namespace PM
                     String str;
                     char[] chartoks = { ' ', ',', ':', '\t' };
 
-                    int linesread = 0;
                     bool delfirst = true;
                     while ((str = reader.ReadLine()) != null)
                     {
                         Console.WriteLine(str);
                         string logdir = Application.StartupPath + "\\Quotes\\quotes" + System.DateTime.Now.ToString("MMddyy") + ".csv";
                         Logging.Log2File(str, logdir);
-                        linesread++;
                         String[] strarr = str.Split(chartoks);
                         quote = strarr[0];
 
@@ -385,10 +377,7 @@ namespace PM
         /// <param name="connString">The conn string.</param>
         public void GetQuotesYF(string connString)
         {
-            WebRequest request;
-            WebResponse response;
             StreamReader reader = null;
-            Quotes q_int = new Quotes();
 
             // curval is read and updated through ADODataAccess, while history still goes through
             // hconn.
@@ -434,8 +423,6 @@ namespace PM
                     // used as-is without stripping quotes.
                     char[] chartoks = {',', ':', '\t' };
 
-                     int tlinesread = 0;
-
                      int linesread = 0;
                     bool delfirst = true;
                     // If the download has not finished, opening the file throws and the catch
@@ -445,10 +432,9 @@ namespace PM
                     while ((str = reader.ReadLine()) != null)
                     {
                         Console.WriteLine(str);
-                        linesread++;
                         string logdir = Application.StartupPath + "\\Quotes\\quotes" + System.DateTime.Now.ToString("MMddyy") + ".csv";
                         Logging.Log2File(str, logdir);
-                        tlinesread++;
+                        linesread++;
                         String[] strarr = str.Split(chartoks);
                         quote = strarr[0];
                         DataRow[] drs = dt.Select("symbol like '" + quote.Replace("'", "''") + "'");
@@ -493,8 +479,8 @@ namespace PM
                     }
                     // Fewer than 5 lines is taken as a sign that the download was not the
                     // signed-in portfolio.
-                    if (tlinesread < 5)
-                    MessageBox.Show("Done....Lines read = " + tlinesread + "; Make sure that you are signed onb to Yahoo Finanace");
+                    if (linesread < 5)
+                    MessageBox.Show("Done....Lines read = " + linesread + "; Make sure that you are signed onb to Yahoo Finanace");
 
                 }
 
@@ -550,8 +536,6 @@ namespace PM
         public void DeleteDayHist(OleDbConnection conn, string tdate)
         {
             String sSQL = "";
-
-            String todaysdate = System.DateTime.Now.ToString("MM/dd/yyyy");
 
             // Removes every symbol's row for that date, so a second run on the same day replaces
             // history rather than duplicating it. The date is bound as text.
