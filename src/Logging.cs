@@ -28,12 +28,12 @@ namespace PM
         {
             // LogDir is used as a full file path, not a folder. File.AppendText creates the file
             // if it is missing and appends to it otherwise.
-            string excdir = ConfigurationSettings.AppSettings["LogDir"];
+            string excfile = ConfigurationSettings.AppSettings["LogDir"];
             // The fields are tab-separated: local time in the culture's general format, then the
             // context, then the exception messages with the innermost first.
             string errorMessage = DateTime.Now.ToString("G") + "\t" + contextInfo + "\t" + getExcMsgs(exc);
 
-            StreamWriter sw = File.AppendText(excdir);
+            StreamWriter sw = File.AppendText(excfile);
             sw.WriteLine(errorMessage);
             sw.Close();
 
@@ -58,10 +58,10 @@ namespace PM
         /// <param name="errMsg">The err MSG.</param>
         public static void LogError(string errMsg)
         {
-            string excdir =  ConfigurationSettings.AppSettings["LogDir"];
+            string excfile =  ConfigurationSettings.AppSettings["LogDir"];
             string errorMessage = DateTime.Now.ToString("G") + "\t" + errMsg;
 
-            StreamWriter sw = File.AppendText(excdir);
+            StreamWriter sw = File.AppendText(excfile);
             sw.WriteLine(errorMessage);
             sw.Close();
 
@@ -89,10 +89,10 @@ namespace PM
         /// <param name="errMsg">The err MSG.</param>
         public static void LogErrorMsg(string errMsg)
         {
-            string excdir = ConfigurationSettings.AppSettings["LogDir"];
+            string excfile = ConfigurationSettings.AppSettings["LogDir"];
             string errorMessage = DateTime.Now.ToString("G") + "\t" + errMsg;
 
-            StreamWriter sw = File.AppendText(excdir);
+            StreamWriter sw = File.AppendText(excfile);
             sw.WriteLine(errorMessage);
             sw.Close();
 
@@ -105,19 +105,19 @@ namespace PM
         /// <param name="Msg">The MSG.</param>
         public static void LogMessage(string Msg)
         {
-            string TranDir = ConfigurationSettings.AppSettings["TransLog"];
+            string TranFile = ConfigurationSettings.AppSettings["TransLog"];
             // A path without a drive colon is joined to the startup folder by plain concatenation,
             // so it has to begin with a backslash, as in "\trans.log". A missing TransLog key
-            // leaves TranDir null, and Contains then throws.
-            if (!TranDir.Contains(":"))   // not a fully qualified filename
+            // leaves TranFile null, and Contains then throws.
+            if (!TranFile.Contains(":"))   // not a fully qualified filename
             {
-                TranDir = Application.StartupPath + TranDir;
+                TranFile = Application.StartupPath + TranFile;
             }
 
             // Unlike the error methods, this writes only to the file and shows no dialog.
             string logrmsg = DateTime.Now.ToString("G") + "\t" + Msg;
 
-            StreamWriter sw = File.AppendText(TranDir);
+            StreamWriter sw = File.AppendText(TranFile);
             sw.WriteLine(logrmsg);
             sw.Close();
         }

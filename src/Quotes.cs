@@ -173,8 +173,8 @@ namespace PM
                        // There is one raw-response file per local day, named quotesMMddyy.csv,
                        // under a Quotes folder in the startup directory. File.AppendText throws if
                        // that folder does not exist.
-                       string logdir = Application.StartupPath + "\\Quotes\\quotes" + System.DateTime.Now.ToString("MMddyy") + ".csv";
-                        Logging.Log2File(str, logdir);
+                       string logfile = Application.StartupPath + "\\Quotes\\quotes" + System.DateTime.Now.ToString("MMddyy") + ".csv";
+                        Logging.Log2File(str, logfile);
                         String[] strarr = str.Split(chartoks);
                         quote = strarr[0];
 
@@ -314,8 +314,8 @@ namespace PM
                     while ((str = reader.ReadLine()) != null)
                     {
                         Console.WriteLine(str);
-                        string logdir = Application.StartupPath + "\\Quotes\\quotes" + System.DateTime.Now.ToString("MMddyy") + ".csv";
-                        Logging.Log2File(str, logdir);
+                        string logfile = Application.StartupPath + "\\Quotes\\quotes" + System.DateTime.Now.ToString("MMddyy") + ".csv";
+                        Logging.Log2File(str, logfile);
                         String[] strarr = str.Split(chartoks);
                         quote = strarr[0];
 
@@ -391,10 +391,10 @@ namespace PM
             DataTable dt =adoDAC.ExecuteSelectCommand(sSQL, CommandType.Text);
 
 
-           string downISP =ConfigurationSettings.AppSettings["Downloadfolder"];
+           string downloadFolder =ConfigurationSettings.AppSettings["Downloadfolder"];
            // Any old quotes.csv is deleted first, so a stale file is never read if the new
            // download has not arrived.
-           string localfilename = downISP + "\\quotes.csv";
+           string localfilename = downloadFolder + "\\quotes.csv";
            if (File.Exists(localfilename))
            {
                File.Delete(localfilename);
@@ -432,8 +432,8 @@ namespace PM
                     while ((str = reader.ReadLine()) != null)
                     {
                         Console.WriteLine(str);
-                        string logdir = Application.StartupPath + "\\Quotes\\quotes" + System.DateTime.Now.ToString("MMddyy") + ".csv";
-                        Logging.Log2File(str, logdir);
+                        string logfile = Application.StartupPath + "\\Quotes\\quotes" + System.DateTime.Now.ToString("MMddyy") + ".csv";
+                        Logging.Log2File(str, logfile);
                         linesread++;
                         String[] strarr = str.Split(chartoks);
                         quote = strarr[0];
