@@ -6,11 +6,11 @@ using Xunit;
 namespace PM.Tests
 {
     /// <summary>
-    /// The jobs, each run from PM.exe as a user runs it, then the rules that they rest on. The
-    /// quotes come from the data of the quote server stand-in: IBM 150.25 +1.10, MSFT 47.81 -0.41,
-    /// AAPL 112.40 +2.05; XYZ is unknown to it.
+    /// The start, the batch run and the refreshes, each run from PM.exe as a user runs it, then the
+    /// rules that they rest on. The quotes come from the data of the quote server stand-in:
+    /// IBM 150.25 +1.10, MSFT 47.81 -0.41, AAPL 112.40 +2.05; XYZ is unknown to it.
     /// </summary>
-    public class JobTests
+    public class PMTests
     {
         private static string Curval(string symbol)
         {
@@ -116,7 +116,7 @@ namespace PM.Tests
             Assert.EndsWith("\tGetQuotesMSN done" + Environment.NewLine, File.ReadAllText(Path.Combine(PmRun.Dir, "trans.log")));
         }
 
-        // The rules that the jobs rest on.
+        // The rules that the refreshes rest on.
 
         [Fact]
         public void Refresh_leaves_out_saved_rows_and_symbols_without_a_date_or_a_row()
